@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace HistoryManager
+{
+    public partial class App : Application
+    {
+
+    }
+}

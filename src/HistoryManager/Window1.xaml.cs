@@ -94,10 +94,11 @@ namespace HistoryManager
         {
             if (e.ListChangedType == ListChangedType.ItemAdded)
             {
-                DataRow addedRow = sampleData.Rows[sampleData.Rows.Count - 1];
-                
+                DataRow addedRow = sampleData.DefaultView[e.NewIndex].Row;
+                if (addedRow.RowState != DataRowState.Detached)
+                {
                     historyManager.LogInsertAction(addedRow); // Log the added row
-                
+                }
                 
             }
         }

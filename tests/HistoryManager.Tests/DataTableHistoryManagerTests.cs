@@ -97,6 +97,20 @@ namespace HistoryManager.Tests
         }
 
         [Fact]
+        public void AddDeleteThenUndoTwiceRemovesTheAddedRow()
+        {
+            var sampleData = SampleData();
+            var historyManager = new DataTableHistoryManager(sampleData);
+            Add(sampleData, historyManager);
+            Delete(sampleData, historyManager, 3);
+
+            historyManager.Undo();
+            Assert.Equal(new[] { "Name0", "Name1", "Name2", "New" }, Names(sampleData));
+            historyManager.Undo();
+            Assert.Equal(new[] { "Name0", "Name1", "Name2" }, Names(sampleData));
+        }
+
+        [Fact]
         public void UndoWithNothingLoggedDoesNothing()
         {
             var sampleData = SampleData();

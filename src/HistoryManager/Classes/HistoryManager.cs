@@ -91,6 +91,15 @@ namespace  HistoryManager
                 copyRow[i] = deletedRow.ItemArray[i];
             }
 
+            // Undo puts the copy back in place of the deleted row, so older records follow it.
+            foreach (var record in historyLog)
+            {
+                if (record.DataItem == deletedRow)
+                {
+                    record.DataItem = copyRow;
+                }
+            }
+
             HistoryRecord current = new HistoryRecord();
             current.Action = HistoryAction.Delete;
             current.Index = index;

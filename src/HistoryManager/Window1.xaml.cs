@@ -71,7 +71,7 @@ namespace HistoryManager
                 }
                 sampleData.Rows.Remove(row.Row);
             }
-            this.ExampleGrid.ChildrenOfType<System.Windows.Controls.ScrollViewer>().First().InvalidateMeasure();
+            this.ExampleGrid.ChildrenOfType<ScrollViewer>().First().InvalidateMeasure();
         }
 
         private void LoadData()

@@ -1,12 +1,9 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Linq.Expressions;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 
